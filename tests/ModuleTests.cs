@@ -149,8 +149,8 @@ public class ModuleTests
             Thread.Sleep(1500);
         });
         Assert.Contains("<error>", console);
-        Assert.Equal("1", rig.Module.Output("IS_STOPPED_FB"));
-        Assert.Equal("Harbour Lights", rig.Module.Output("NOW_PLAYING_LINE1$"));
+        Assert.Equal("1", (string)rig.Module.Output("IS_STOPPED_FB"));
+        Assert.Equal("Harbour Lights", (string)rig.Module.Output("NOW_PLAYING_LINE1$"));
     }
 
     [Fact]
@@ -177,7 +177,7 @@ public class ModuleTests
     {
         using var rig = Rig.Start(withPlayer: false, connect: false);
         Thread.Sleep(1500);
-        Assert.Equal("1", rig.Module.Output("IS_OFFLINE_FB"));
+        Assert.Equal("1", (string)rig.Module.Output("IS_OFFLINE_FB"));
         rig.StartPlayer();
         rig.WaitFor("IS_OFFLINE_FB", "0");
         rig.Player.Dispose();
@@ -194,7 +194,7 @@ public class ModuleTests
         rig.WaitFor("PLAYER_ICON_URL$", "http://127.0.0.1:11010/images/players/N125_nt.png");
         using var unknown = Rig.Start("Nowhere", withPlayer: false, connect: false);
         Thread.Sleep(2000);
-        Assert.Equal("1", unknown.Module.Output("IS_OFFLINE_FB"));
+        Assert.Equal("1", (string)unknown.Module.Output("IS_OFFLINE_FB"));
     }
 
     [Fact]
@@ -203,8 +203,8 @@ public class ModuleTests
         using var rig = Rig.Start(zone: 2);
         rig.WaitFor("PLAYER_NAME$", "Küche");
         var register = rig.Call("Crpc.Register", new { uuid = "panel-1", ver = "1.0", name = "Panel" });
-        Assert.Equal("Küche", register["result"]["name"]);
-        Assert.Equal(41794, register["result"]["connectionslist"][0]["port"]);
+        Assert.Equal("Küche", (string)register["result"]["name"]);
+        Assert.Equal(41794, (int)register["result"]["connectionslist"][0]["port"]);
         Assert.Contains("K\u00c3\u00bcche", string.Concat(rig.CrpcChunks));
 
         var before = rig.CrpcChunks.Count;
@@ -213,14 +213,14 @@ public class ModuleTests
         Assert.All(rig.CrpcChunks, chunk => Assert.True(chunk.Length <= 255));
         Assert.Contains("TextLines", supported["result"]["PropertiesSupported"].Values<string>());
 
-        Assert.Equal("success", rig.Call("MediaPlayer1.RegisterEvent", new { handle = "sg", ev = "StateChanged" })["result"]);
-        Assert.Equal("success", rig.Call("MediaPlayer1.Play")["result"]);
+        Assert.Equal("success", (string)rig.Call("MediaPlayer1.RegisterEvent", new { handle = "sg", ev = "StateChanged" })["result"]);
+        Assert.Equal("success", (string)rig.Call("MediaPlayer1.Play")["result"]);
         rig.WaitFor("IS_PLAYING_FB", "1");
         var changed = rig.Next(message => (string)message["method"] == "MediaPlayer1.Event")["params"];
-        Assert.Equal("sg", changed["handle"]);
-        Assert.Equal("playing", changed["parameters"]["PlayerState"]);
+        Assert.Equal("sg", (string)changed["handle"]);
+        Assert.Equal("playing", (string)changed["parameters"]["PlayerState"]);
         Assert.Null(changed["parameters"]["PlayerName"]);
-        Assert.Equal("playing", rig.Call("MediaPlayer1.GetProperty", new { propName = "PlayerState" })["result"]["PlayerState"]);
+        Assert.Equal("playing", (string)rig.Call("MediaPlayer1.GetProperty", new { propName = "PlayerState" })["result"]["PlayerState"]);
     }
 
     [Fact]
@@ -229,9 +229,9 @@ public class ModuleTests
         using var rig = Rig.Start();
         rig.Call("MediaPlayer1.Repeat");
         rig.WaitFor("REPEAT_ALL_FB", "1");
+        Assert.Equal(2, (int)rig.Call("MediaPlayer1.GetProperty", new { propName = "RepeatState" })["result"]["RepeatState"]);
         rig.Call("MediaPlayer1.Repeat");
         rig.WaitFor("REPEAT_TRACK_FB", "1");
-        Assert.Equal(1, rig.Call("MediaPlayer1.GetProperty", new { propName = "RepeatState" })["result"]["RepeatState"]);
         rig.Call("MediaPlayer1.Shuffle");
         rig.WaitFor("SHUFFLE_ON_FB", "1");
         rig.Call("MediaPlayer1.NextTrack");
@@ -242,12 +242,12 @@ public class ModuleTests
     public void CrpcAnswersErrors()
     {
         using var rig = Rig.Start();
-        Assert.Equal(-32601, rig.Call("MediaPlayer1.Explode")["error"]["code"]);
-        Assert.Equal(-32602, rig.Call("MediaPlayer1.GetProperty", new { propName = "Colour" })["error"]["code"]);
-        Assert.Equal(-32006, rig.Call("MediaPlayer1.RegisterEvent", new { handle = "sg", ev = "Exploded" })["error"]["code"]);
+        Assert.Equal(-32601, (int)rig.Call("MediaPlayer1.Explode")["error"]["code"]);
+        Assert.Equal(-32602, (int)rig.Call("MediaPlayer1.GetProperty", new { propName = "Colour" })["error"]["code"]);
+        Assert.Equal(-32006, (int)rig.Call("MediaPlayer1.RegisterEvent", new { handle = "sg", ev = "Exploded" })["error"]["code"]);
         rig.SendCrpc("{\"jsonrpc\":\"2.0\",\"id\":");
         var parseError = rig.Next(message => message["error"].HasValues);
-        Assert.Equal(-32700, parseError["error"]["code"]);
+        Assert.Equal(-32700, (int)parseError["error"]["code"]);
         Assert.Equal(JTokenType.Null, parseError["id"].Type);
     }
 
@@ -257,18 +257,18 @@ public class ModuleTests
         using var rig = Rig.Start();
         rig.SendCrpc("{\"jsonrpc\":\"2.0\",\"id\":42,\"method\":\"Crpc.GetObjects\",\"params\":{}}", chunkPayload: 10);
         var objects = rig.Next(message => (int?)message["id"] == 42);
-        Assert.Equal("MediaPlayer1", objects["result"]["objects"]["object"][0]["instancename"]);
+        Assert.Equal("MediaPlayer1", (string)objects["result"]["objects"]["object"][0]["instancename"]);
     }
 
     [Fact]
     public void SetsLanguage()
     {
         using var rig = Rig.Start();
-        Assert.Equal("en", rig.Call("MediaPlayer1.GetProperty", new { propName = "Language" })["result"]["Language"]);
+        Assert.Equal("en", (string)rig.Call("MediaPlayer1.GetProperty", new { propName = "Language" })["result"]["Language"]);
         rig.Call("MediaPlayer1.RegisterEvent", new { handle = "sg", ev = "StateChanged" });
         rig.Set("LANGUAGE_CODE$", "fr");
         var changed = rig.Next(message => (string)message["method"] == "MediaPlayer1.Event");
-        Assert.Equal("fr", changed["params"]["parameters"]["Language"]);
+        Assert.Equal("fr", (string)changed["params"]["parameters"]["Language"]);
     }
 
     private static string Capture(Action action)

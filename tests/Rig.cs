@@ -34,8 +34,16 @@ public sealed class Rig : IDisposable
     public static Rig Start(string nameOrIp = "127.0.0.1", int zone = 1, bool withPlayer = true, bool connect = true)
     {
         var rig = new Rig(nameOrIp, zone, withPlayer);
-        if (connect)
-            rig.WaitFor("IS_OFFLINE_FB", "0");
+        try
+        {
+            if (connect)
+                rig.WaitFor("IS_OFFLINE_FB", "0");
+        }
+        catch
+        {
+            rig.Dispose();
+            throw;
+        }
         return rig;
     }
 
