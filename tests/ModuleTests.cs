@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -25,14 +26,14 @@ public class ModuleTests
     }
 
     [Fact]
-    public void FollowsTransportState()
+    public async Task FollowsTransportState()
     {
         using var rig = Rig.Start();
         using var otherController = new HttpClient();
-        otherController.GetStringAsync("http://127.0.0.1:11000/Play").Wait();
+        await otherController.GetStringAsync("http://127.0.0.1:11000/Play");
         rig.WaitFor("IS_PLAYING_FB", "1");
         rig.WaitFor("IS_STOPPED_FB", "0");
-        otherController.GetStringAsync("http://127.0.0.1:11000/Pause").Wait();
+        await otherController.GetStringAsync("http://127.0.0.1:11000/Pause");
         rig.WaitFor("IS_PAUSED_FB", "1");
         rig.WaitFor("IS_PLAYING_FB", "0");
     }
