@@ -104,9 +104,6 @@ namespace Crestron.Logos.SplusObjects
 
     public class SignalEventArgs : EventArgs
     {
-        public SignalEventArgs(object signal) => Signal = signal;
-
-        public object Signal { get; }
     }
 
     public class InputChangeHandlerWrapper
@@ -115,10 +112,10 @@ namespace Crestron.Logos.SplusObjects
 
         public InputChangeHandlerWrapper(Func<object, object> handler, bool isStatic) => this.handler = handler;
 
-        internal static void RunAll(List<InputChangeHandlerWrapper> handlers, object signal)
+        internal static void RunAll(List<InputChangeHandlerWrapper> handlers)
         {
             foreach (var wrapper in handlers)
-                wrapper.handler(new SignalEventArgs(signal));
+                wrapper.handler(new SignalEventArgs());
         }
     }
 
@@ -244,7 +241,7 @@ namespace Crestron.Logos.SplusObjects
             if (high == (Value == 1))
                 return;
             Value = (ushort)(high ? 1 : 0);
-            InputChangeHandlerWrapper.RunAll(high ? OnDigitalPush : OnDigitalRelease, this);
+            InputChangeHandlerWrapper.RunAll(high ? OnDigitalPush : OnDigitalRelease);
         }
     }
 
@@ -261,7 +258,7 @@ namespace Crestron.Logos.SplusObjects
         internal void Set(ushort value)
         {
             UshortValue = value;
-            InputChangeHandlerWrapper.RunAll(OnAnalogChange, this);
+            InputChangeHandlerWrapper.RunAll(OnAnalogChange);
         }
     }
 
@@ -278,7 +275,7 @@ namespace Crestron.Logos.SplusObjects
         internal void Set(string text)
         {
             value = text.Length > capacity ? text.Substring(0, capacity) : text;
-            InputChangeHandlerWrapper.RunAll(OnSerialChange, this);
+            InputChangeHandlerWrapper.RunAll(OnSerialChange);
         }
     }
 
