@@ -51,7 +51,7 @@ namespace BluOSPlayerStandIn
         private void Announce(Zone zone)
         {
             var message = new List<byte> { 0, (byte)'A', 6, 0x02, 0x00, 0x5A, 0x4F, 0x4E, (byte)zone.Number, 4, 127, 0, 0, 1, 1 };
-            message.AddRange(new byte[] { 0, (byte)(zone.Number == 1 ? 1 : 3), 4 });
+            message.AddRange(new byte[] { 0, zone.LsdpClass, 4 });
             foreach (var text in new[] { "name", zone.Name, "port", zone.Port.ToString(), "model", Zone.Model, "version", "4.2.0" })
             {
                 var bytes = Encoding.UTF8.GetBytes(text);
@@ -83,7 +83,7 @@ namespace BluOSPlayerStandIn
                 if (packet.Length < 9 || !packet.Take(Header.Length).SequenceEqual(Header) || packet[7] != 'Q')
                     continue;
                 var classes = Enumerable.Range(0, packet[8]).Where(i => 10 + 2 * i < packet.Length).Select(i => packet[10 + 2 * i]).ToList();
-                foreach (var zone in zones.Where(z => classes.Contains((byte)(z.Number == 1 ? 1 : 3))))
+                foreach (var zone in zones.Where(z => classes.Contains(z.LsdpClass)))
                     Announce(zone);
             }
         }
@@ -135,6 +135,8 @@ namespace BluOSPlayerStandIn
             public int Number { get; }
 
             public int Port => 11000 + 10 * (Number - 1);
+
+            public byte LsdpClass => (byte)(Number == 1 ? 1 : 3);
 
             private bool Playing => state == "play" || state == "stream";
 
